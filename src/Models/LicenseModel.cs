@@ -17,7 +17,7 @@ namespace GALREVAN.LicenseService.Business.Models
         public List<string> ProductCodes { get; set; }
     }
 
-    public class LicenseRequestModel : LicenseBaseModel
+    public partial class LicenseRequestModel : LicenseBaseModel
     {
     }
 

@@ -5,7 +5,7 @@ namespace GALREVAN.LicenseService.Business.Models
     /// <summary>
     /// Declares no members of its own; all fields come from LicenseBaseModel.
     /// </summary>
-    public class LicenseRequestModel: LicenseBaseModel
+    public partial class LicenseRequestModel: LicenseBaseModel
     {
     }
 }
