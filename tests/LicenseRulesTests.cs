@@ -126,12 +126,15 @@ namespace GALREVAN.LicenseService.Tests
         }
 
         [Fact]
-        public void KeyData_CleansTheName()
+        public void KeyData_CleansTheNameAndJoinsTheProductCodes()
         {
             var factory = new LicenseModelFactory();
 
-            Assert.Equal("Pro", factory.ConvertToLicenseData(new LicenseEntity { Name = " Pro-2 " }).Name);
-            Assert.Equal("Phan mem Ke toan", factory.ConvertToLicenseData(new LicenseEntity { Name = "Phần mềm Kế toán" }).Name);
+            var data = factory.ConvertToLicenseData(new LicenseEntity { Name = " Pro-2 ", ProductCodes = "[\"ACC\",\"HR\"]" });
+            Assert.Equal(("Pro", "ACC,HR"), (data.Name, data.ProductCodes));
+            Assert.Equal("Phan mem Ke toan", factory.ConvertToLicenseData(new LicenseEntity { Name = "Phần mềm Kế toán", ProductCodes = "[]" }).Name);
+            var request = new LicenseRequestModel { ProductCodes = new List<string> { "POS", "INV" } };
+            Assert.Equal("POS,INV", factory.ConvertToLicenseData(request).ProductCodes);
         }
     }
 }

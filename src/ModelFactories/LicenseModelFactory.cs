@@ -80,9 +80,9 @@ namespace GALREVAN.LicenseService.Business.ModelFactories
                 .ForMember(dest => dest.ProductCodes, expression => expression.MapFrom(src => src.ProductCodes.Split(new char[] { ';', ',' })))
                 ;
                 cfg.CreateMap<LicenseEntity, LicenseData>(MemberList.None)
-                .ForMember(dest => dest.ProductCodes, expression => expression.MapFrom(src => string.Join(',', new string[] { src.ProductCodes })))
+                .ForMember(dest => dest.ProductCodes, expression => expression.MapFrom(src => string.Join(',', JsonSerializer.Deserialize<List<string>>(src.ProductCodes, new JsonSerializerOptions { PropertyNameCaseInsensitive = false }))))
                 ;
-                cfg.CreateMap<LicenseResponseModel, LicenseData>(MemberList.None)
+                cfg.CreateMap<LicenseBaseModel, LicenseData>(MemberList.None)
                 .ForMember(dest => dest.ProductCodes, expression => expression.MapFrom(src => string.Join(',', src.ProductCodes)))
                 ;
 
