@@ -176,12 +176,11 @@ namespace GALREVAN.LicenseService.Business
 
         public virtual async Task<LicenseEntity> DeleteAsync(Guid applicationId, Guid id, Guid actorId)
         {
-            // FindAsync returns null for an unknown id, and the next line dereferences the result
-            // directly.
+            // FindAsync returns null for an unknown id, and so does this.
             var license = await FindAsync(applicationId, id);
+            if (license == null) return null;
             license.IsDeleted = true;
-            // This timestamp uses local time, while SaveAsync writes UTC.
-            license.LastModifiedOnDate = DateTime.Now;
+            license.LastModifiedOnDate = DateTime.UtcNow;
             license.LastModifiedByUserId = actorId;
 
             _dbContext.LicenseEntities.Update(license);

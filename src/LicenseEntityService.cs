@@ -69,6 +69,7 @@ namespace GALREVAN.LicenseService.Business
         public virtual async Task<LicenseResponseModel> GenerateKeyAsync(Guid applicationId, Guid id, Guid actorId)
         {
             var entity = await _licenseEntityRepository.FindAsync(applicationId, id);
+            if (entity == null) return null;
 
             // generate license key
             var licenseData = _licenseModelFactory.ConvertToLicenseData(entity);

@@ -71,6 +71,7 @@ namespace GALREVAN.LicenseService.Tests
             (await _client.DeleteAsync($"{_licenses}/{saved.Id}")).EnsureSuccessStatusCode();
             Assert.Empty(await List());
             Assert.Equal(HttpStatusCode.OK, (await _client.GetAsync($"{_licenses}/{saved.Id}")).StatusCode);
+            Assert.Equal(HttpStatusCode.NotFound, (await _client.DeleteAsync($"{_licenses}/{Guid.NewGuid()}")).StatusCode);
         }
 
         [Fact]
@@ -87,6 +88,7 @@ namespace GALREVAN.LicenseService.Tests
             var changed = key.Substring(0, 3) + (key[3] == 'A' ? 'B' : 'A') + key.Substring(4);
             var response = await _client.GetAsync($"api/v1/licenses/validate?licenseKey={Uri.EscapeDataString(changed)}");
             Assert.Equal(HttpStatusCode.BadRequest, response.StatusCode);
+            Assert.Equal(HttpStatusCode.NotFound, (await _client.PostAsync($"{_licenses}/{Guid.NewGuid()}/key", null)).StatusCode);
         }
 
         [Fact]

@@ -46,13 +46,15 @@ namespace GALREVAN.LicenseService.Controllers
         [HttpDelete("applications/{applicationId}/licenses/{id}")]
         public async Task<IActionResult> DeleteAsync(Guid applicationId, Guid id, [FromHeader(Name = "X-User-Id")] Guid actorId)
         {
-            return Ok(await _licenseEntityService.DeleteAsync(applicationId, id, actorId));
+            var result = await _licenseEntityService.DeleteAsync(applicationId, id, actorId);
+            return result == null ? NotFound(ILicenseEntityService.Message_NotFound) : Ok(result);
         }
 
         [HttpPost("applications/{applicationId}/licenses/{id}/key")]
         public async Task<IActionResult> GenerateKeyAsync(Guid applicationId, Guid id, [FromHeader(Name = "X-User-Id")] Guid actorId)
         {
-            return Ok(await _licenseEntityService.GenerateKeyAsync(applicationId, id, actorId));
+            var result = await _licenseEntityService.GenerateKeyAsync(applicationId, id, actorId);
+            return result == null ? NotFound(ILicenseEntityService.Message_NotFound) : Ok(result);
         }
 
         [HttpGet("licenses/validate")]
