@@ -35,31 +35,26 @@ namespace GALREVAN.LicenseService.Business
 
         public virtual async Task<Pagination<LicenseResponseModel>> GetAllAsync(Guid applicationId, LicenseQueryModel queryModel)
         {
-            var responses = await _licenseEntityRepository.GetAllAsync(applicationId, queryModel);
-            var result = _licenseModelFactory.Create(responses);
-            return result;
+            var licensePage = await _licenseEntityRepository.GetAllAsync(applicationId, queryModel);
+            return _licenseModelFactory.Create(licensePage);
         }
 
         public virtual async Task<LicenseResponseModel> FindAsync(Guid applicationId, Guid id)
         {
-            var response = await _licenseEntityRepository.FindAsync(applicationId, id);
-            var result = _licenseModelFactory.Create(response);
-
-            return result;
+            var license = await _licenseEntityRepository.FindAsync(applicationId, id);
+            return _licenseModelFactory.Create(license);
         }
 
         public virtual async Task<LicenseResponseModel> SaveAsync(Guid applicationId, LicenseEntity license, Guid actorId)
         {
             var licenseSaved = await _licenseEntityRepository.SaveAsync(applicationId, license, actorId);
-            var result = _licenseModelFactory.Create(licenseSaved);
-            return result;
+            return _licenseModelFactory.Create(licenseSaved);
         }
 
         public virtual async Task<LicenseResponseModel> DeleteAsync(Guid applicationId, Guid id, Guid actorId)
         {
-            var response = await _licenseEntityRepository.DeleteAsync(applicationId, id, actorId);
-            var result = _licenseModelFactory.Create(response);
-            return result;
+            var license = await _licenseEntityRepository.DeleteAsync(applicationId, id, actorId);
+            return _licenseModelFactory.Create(license);
         }
 
         /// <summary>
