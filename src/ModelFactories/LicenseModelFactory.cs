@@ -33,8 +33,7 @@ namespace GALREVAN.LicenseService.Business.ModelFactories
         public Pagination<LicenseResponseModel> Create(Pagination<LicenseEntity> licensePage)
         {
             Pagination<LicenseResponseModel> licenseModelPage = new Pagination<LicenseResponseModel>(licensePage.TotalRecords, licensePage.CurrentPage, licensePage.PageSize);
-            var x = licensePage.Content.Select(plan => Create(plan));
-            licenseModelPage.Content = x.ToList();
+            licenseModelPage.Content = licensePage.Content.Select(license => Create(license)).ToList();
             return licenseModelPage;
         }
 
@@ -49,12 +48,12 @@ namespace GALREVAN.LicenseService.Business.ModelFactories
         /// </summary>
         public LicenseData ConvertToLicenseData(LicenseEntity entity)
         {
-            var rsl= LicenseMapper().Map<LicenseData>(entity);
-            rsl.Name = entity.Name.Trim().RemoveVietnameseSign();
+            var licenseData = LicenseMapper().Map<LicenseData>(entity);
+            licenseData.Name = entity.Name.Trim().RemoveVietnameseSign();
             // Runs after trimming, so " Pro-2 " becomes "Pro". A name made only of digits and
             // hyphens becomes empty.
-            rsl.Name = Regex.Replace(rsl.Name, "[0-9\\-]", string.Empty);
-            return rsl;
+            licenseData.Name = Regex.Replace(licenseData.Name, "[0-9\\-]", string.Empty);
+            return licenseData;
         }
         public LicenseData ConvertToLicenseData(LicenseRequestModel model)
         {
@@ -98,8 +97,7 @@ namespace GALREVAN.LicenseService.Business.ModelFactories
                 .ForMember(dest => dest.ProductCodes, expression => expression.MapFrom(src => JsonSerializer.Serialize<List<string>>(src.ProductCodes, new JsonSerializerOptions { PropertyNameCaseInsensitive = false })))
                 ;
             });
-            var mapper = config.CreateMapper();
-            return mapper;
+            return config.CreateMapper();
         }
     }
 }
